@@ -30,15 +30,13 @@ namespace Lannerio.ReportDesigner
                 // The file contents are inserted verbatim into the workbook, so they must be a
                 // complete Styles element that declares every style ID the cells use.
                 StringBuilder sb = new StringBuilder();
-                // The first line is appended without a newline, and the loop appends the null from
-                // the last read as an empty string followed by a trailing newline.
+                // Each line is appended with its newline, so the text stays as it is in the file.
                 string s = sr.ReadLine();
-                sb.Append(s);
                 while (s != null)
                 {
-                    s = sr.ReadLine();
                     sb.Append(s);
                     sb.Append("\n");
+                    s = sr.ReadLine();
                 }
 
                 sr.Close();
@@ -283,13 +281,13 @@ namespace Lannerio.ReportDesigner
             switch (mapColumn.DataType)
             {
                 case SpreadsheetColumnType.Boolean:
-                    sData = CustomConvert.ToBoolean(sData, mapColumn);
+                    sData = CustomConvert.ToBoolean(Convert.IsDBNull(data) ? data : sData, mapColumn);
                     // Yes/no text such as "Y" is not a spreadsheet boolean, so the cell is written
                     // as String.
                     type = SpreadsheetColumnType.String.ToString();
                     break;
                 case SpreadsheetColumnType.Date:
-                    sData = CustomConvert.ToDate(sData, mapColumn, dateSeperator, outputType);
+                    sData = CustomConvert.ToDate(Convert.IsDBNull(data) ? data : sData, mapColumn, dateSeperator, outputType);
                     // When dates are kept as data, the text has the form year-month-day and the
                     // cell uses style s22 for the short-date display.
                     if (exportDateAsString)
@@ -306,7 +304,7 @@ namespace Lannerio.ReportDesigner
                 // The day-month-year form with an "h" in the time is not machine-readable, so the
                 // cell is always written as String.
                 case SpreadsheetColumnType.DateTime:
-                    sData = CustomConvert.ToDateTime(sData, mapColumn, dateSeperator);
+                    sData = CustomConvert.ToDateTime(Convert.IsDBNull(data) ? data : sData, mapColumn, dateSeperator);
                     type = SpreadsheetColumnType.String.ToString();
                     break;
                 case SpreadsheetColumnType.Number:
