@@ -45,11 +45,13 @@ namespace Lannerio.ReportDesigner
             bool bData = false;
             try
             {
-                // Text that cannot be parsed as a boolean, e.g. "Y" or "1", is treated as false
-                // and written as FalseValue.
                 bData = (Convert.ToBoolean(data));
             }
-            catch { }
+            catch
+            {
+                // Text that cannot be parsed as a boolean, e.g. "Y" or "1", is written as it is.
+                return data.ToString();
+            }
             sRet = bData ? mapColumn.TrueValue : mapColumn.FalseValue;
 
             return sRet;

@@ -202,7 +202,7 @@ namespace Lannerio.ReportDesigner
             //WorkSheet Options
             sb.Append(Utils.GetExcelWorkSheetOptions());
 
-            sb.Append("<Worksheet ss:Name=\"" + Utils.GetSheetName() + "\">");
+            sb.Append("<Worksheet ss:Name=\"" + WebUtility.HtmlEncode(sheetName) + "\">");
             
             switch (outputType)
             {
@@ -272,6 +272,7 @@ namespace Lannerio.ReportDesigner
                 OnProgress(this, e);
             }
 
+            bool exported = false;
             try
             {
                 string filePath = string.Empty;
@@ -281,23 +282,24 @@ namespace Lannerio.ReportDesigner
                 File.Delete(filePath);
                 // The file is written as UTF-16, matching the plain xml declaration, which has no
                 // encoding attribute.
-                StreamWriter sw = new StreamWriter(filePath, true, Encoding.Unicode);
-                switch (outputType)
+                using (StreamWriter sw = new StreamWriter(filePath, true, Encoding.Unicode))
                 {
-                    case OutputType.Html :
-                        sw.Write(sb.ToString());
-                        break;
-                    case OutputType.Excel :
-                        sw.Write(CustomConvert.ToExcelText(sb.ToString()));
-                        break;
+                    switch (outputType)
+                    {
+                        case OutputType.Html :
+                            sw.Write(sb.ToString());
+                            break;
+                        case OutputType.Excel :
+                            sw.Write(CustomConvert.ToExcelText(sb.ToString()));
+                            break;
+                    }
                 }
-            
-                sw.Close();
+                exported = true;
             }
             catch (Exception ex)
             {
-                // A write failure is only reported through OnError, and OnFinish still fires
-                // afterwards with its success message.
+                // A write failure is reported through OnError, and OnFinish still fires
+                // afterwards with a message that tells the export failed.
                 if (OnError != null)
                 {
                     StatusEventArgs e = new StatusEventArgs();
@@ -308,7 +310,7 @@ namespace Lannerio.ReportDesigner
             if (OnFinish != null)
             {
                 StatusEventArgs e = new StatusEventArgs();
-                e.Message = "Data Exported Successfully.";
+                e.Message = exported ? "Data Exported Successfully." : "Data Export Failed.";
                 OnFinish(this, e);
             }
         }
@@ -330,8 +332,8 @@ namespace Lannerio.ReportDesigner
             }
             catch (System.ComponentModel.Win32Exception err)
             {
-                // Only the file-not-found and access-denied errors are reported; any other Win32
-                // error is swallowed without notice.
+                // The file-not-found and access-denied errors get a hint; any other Win32 error is
+                // reported with its own message.
                 if (err.NativeErrorCode == ERROR_FILE_NOT_FOUND)
                 {
                     if (OnError != null)
@@ -351,7 +353,13 @@ namespace Lannerio.ReportDesigner
                         e.Message = err.Message + ". You do not have permission to print this file.";
                         OnError(this, e);
                     }
-                }   
+                }
+                else if (OnError != null)
+                {
+                    StatusEventArgs e = new StatusEventArgs();
+                    e.Message = err.Message;
+                    OnError(this, e);
+                }
 
             }            
 

@@ -196,25 +196,25 @@ namespace Lannerio.ReportDesigner
 					border-left:1px solid #999999 ;
 					border-top:1px solid #999999 ;
 					border-bottom:1px solid #999999 ;
-					font-family='verdana,arial'; 
-					font-size=12px;
-					font-color=black;
-					font-weight=bold;
+					font-family:verdana,arial; 
+					font-size:12px;
+					font-color:black;
+					font-weight:bold;
 				}
 				.ColDataBorder
 				{
 					border-left:1px solid #999999 ;
 					border-bottom:1px solid #999999 ;
-					font-family='verdana,arial'; 
-					font-size=12px;
-					font-color=black;
+					font-family:verdana,arial; 
+					font-size:12px;
+					font-color:black;
 				}
 				.TableBorder
 				{
 					border-right:1px solid #999999 ;
-					font-family='verdana,arial'; 
-					font-size=12px;
-					font-color=black;
+					font-family:verdana,arial; 
+					font-size:12px;
+					font-color:black;
 				}
 			</style>";
 			return style;

@@ -224,7 +224,7 @@ namespace Lannerio.ReportDesigner.Tests
             events.Clear();
             sheet.ExportFile = Path.Combine(dir, "missing", "orders");
             sheet.GenerateWorkSheet(OutputType.Html);
-            Assert.Equal(new[] { "error", "finish Data Exported Successfully." }, events.GetRange(2, 2));
+            Assert.Equal(new[] { "error", "finish Data Export Failed." }, events.GetRange(2, 2));
             Assert.Contains("orders.htm", errors[0]);
         }
 
