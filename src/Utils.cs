@@ -394,9 +394,8 @@ namespace Lannerio.ReportDesigner
 
 
 
-            foreach (SpreadsheetColumn c in columnStyles)
+            foreach (SpreadsheetColumn col in columnStyles)
             {
-                SpreadsheetColumn col = (SpreadsheetColumn)c;
                 if (col.Visible)
                 {
                     
@@ -410,10 +409,8 @@ namespace Lannerio.ReportDesigner
             }
             
             sb.Append("<tr>");
-            foreach (SpreadsheetColumn c in columnStyles)
+            foreach (SpreadsheetColumn col in columnStyles)
             {
-                SpreadsheetColumn col = (SpreadsheetColumn)c;
-
                 if (col.Visible)
                 {
                     sColumn = string.Empty;
