@@ -166,7 +166,7 @@ namespace Lannerio.ReportDesigner
             col.Visible = visible;
             // An empty or unknown DataType throws from ToEnum; the DataType element is therefore
             // effectively required in the config.
-            col.DataType = GetType(dataType);
+            col.DataType = GetColumnType(dataType);
             columnStyles.Add(col);
 
         }
@@ -175,7 +175,7 @@ namespace Lannerio.ReportDesigner
         /// </summary>
         /// <param name="typeName">name of the type member</param>
         /// <returns>Instance of enum type that requested</returns>
-        public static SpreadsheetColumnType GetType(string typeName)
+        public static SpreadsheetColumnType GetColumnType(string typeName)
         {
             // The name match is exact and case-sensitive, e.g. "Date" matches but "date" throws.
             return ((SpreadsheetColumnType)CustomConvert.ToEnum(typeof(SpreadsheetColumnType),typeName));
