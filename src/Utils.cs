@@ -22,7 +22,7 @@ namespace Lannerio.ReportDesigner
             // A missing config file is not an error: the built-in style set is used instead, so
             // the workbook still gets the s22 and s24 styles that the cell markup refers to.
             if (!File.Exists(fileName))
-                return GetExcelStyle();
+                return GetDefaultExcelStyles();
             else
             {
                 // Open the file to read from.
@@ -48,7 +48,7 @@ namespace Lannerio.ReportDesigner
         /// Built-in style set. Cells refer to s22 (short date) and s24 (bold header) by ID, so
         /// renaming either one breaks date and header formatting.
         /// </summary>
-        public static string GetExcelStyle()
+        public static string GetDefaultExcelStyles()
         {
             StringBuilder sb = new StringBuilder();
             string newLineChar = "\n";
