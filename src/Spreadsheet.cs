@@ -430,12 +430,12 @@ namespace Lannerio.ReportDesigner
             doc.Load(configFile);
             // Only the first element with the report id tag is used; each of its child elements
             // defines one column.
-            System.Xml.XmlNodeList identifier=doc.GetElementsByTagName(reportId);
-            if (identifier.Count == 0)
+            System.Xml.XmlNodeList reports=doc.GetElementsByTagName(reportId);
+            if (reports.Count == 0)
                 return;
-            foreach (System.Xml.XmlNode cols in identifier.Item(0))
+            foreach (System.Xml.XmlNode column in reports.Item(0))
             {
-                    Utils.CreateSpreadsheetColumn(cols, columnStyles);
+                    Utils.CreateSpreadsheetColumn(column, columnStyles);
             }
         }
     }
