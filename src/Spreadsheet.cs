@@ -275,8 +275,7 @@ namespace Lannerio.ReportDesigner
             bool exported = false;
             try
             {
-                string filePath = string.Empty;
-                filePath = GetOutputFileName();
+                string filePath = GetOutputFileName();
                 // Deleting the old file first makes the append-mode writer start from an empty
                 // file.
                 File.Delete(filePath);
@@ -321,10 +320,9 @@ namespace Lannerio.ReportDesigner
             System.Diagnostics.Process proc = new System.Diagnostics.Process();
             try
             {
-                string sPath = GetOutputFileName();
                 //This may throw out invalid application not available exception.
 
-                proc.StartInfo.FileName = sPath;
+                proc.StartInfo.FileName = GetOutputFileName();
                 // The file opens in whatever program the shell associates with its extension (.xml
                 // or .htm).
                 proc.StartInfo.Verb = "Open";
