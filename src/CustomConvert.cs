@@ -34,18 +34,16 @@ namespace Lannerio.ReportDesigner
             string sRet = string.Empty;
             if (Convert.IsDBNull(data))
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             if (data.ToString().Length == 0)
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             bool bData = false;
             try
             {
-                bData = (Convert.ToBoolean(data));
+                bData = Convert.ToBoolean(data);
             }
             catch
             {
@@ -68,13 +66,11 @@ namespace Lannerio.ReportDesigner
             string sRet = string.Empty;
             if (Convert.IsDBNull(data))
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             if (data.ToString().Length == 0)
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             try
             {
@@ -117,18 +113,15 @@ namespace Lannerio.ReportDesigner
             string sRet = string.Empty;
             if (Convert.IsDBNull(data))
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             if (data.ToString().Length == 0)
             {
-                sRet = mapColumn.NullText;
-                return sRet;
+                return mapColumn.NullText;
             }
             try
             {
-                string sData = data.ToString();
-                DateTime date = DateTime.Parse(sData);
+                DateTime date = DateTime.Parse(data.ToString());
                 string month = date.Month.ToString();
                 string day = date.Day.ToString();
                 if (day.Length == 1)
