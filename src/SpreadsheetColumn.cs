@@ -17,7 +17,7 @@ namespace Lannerio.ReportDesigner
         /// The width is in points. The default of 10 matches the default used when loading from the
         /// config file.
         /// </summary>
-        private int _Width = 10;
+        private int width = 10;
         private string nullText = string.Empty;
         private string trueValue = "Y";
         private string falseValue = "N";
@@ -230,11 +230,11 @@ namespace Lannerio.ReportDesigner
         {
             get
             {
-                return _Width;
+                return width;
             }
             set
             {
-                _Width = value;
+                width = value;
             }
         }
 
