@@ -431,23 +431,5 @@ namespace Lannerio.ReportDesigner
             return sb.ToString();
         }
 
-        /// <summary>
-        /// Gets the name of the sheet.
-        /// </summary>
-        /// <returns>The string representing the sheet name.</returns>
-        public static string GetSheetName()
-        {
-            // The day and month are zero-padded but the hour and minute are not, e.g. "05.03.2024
-            // 9h7".
-            string month = DateTime.Now.Month.ToString();
-            string day = DateTime.Now.Day.ToString();
-            if (day.Length == 1)
-                day = "0" + day;
-            if (month.Length == 1)
-                month = "0" + month;
-            string sheetName = day + "." + month + "." + DateTime.Now.Year + " " + DateTime.Now.Hour + "h" + DateTime.Now.Minute;
-            return sheetName;
-        }
-
     }
 }
